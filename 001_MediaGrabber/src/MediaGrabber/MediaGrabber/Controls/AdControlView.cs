@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+namespace MediaGrabber.Controls
+{
+    public class AdControlView : View
+    {
+        public AdControlView()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MediaGrabber.Controls
+{
+    public interface IAppRating
+    {
+        void RateApp();
+    }
+}

@@ -1,0 +1,8 @@
+namespace MediaGrabber.Helpers
+{
+    public class IconHelpers
+    {
+        public static string Copyright = " \uf040";
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace VideoExtractor.Models
+{
+    public enum AudioType
+    {
+        Aac,
+        Mp3,
+        Vorbis,
+        Unknown
+    }
+}

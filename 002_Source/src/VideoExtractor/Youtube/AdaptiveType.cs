@@ -1,0 +1,9 @@
+namespace VideoExtractor.Youtube
+{
+    public enum AdaptiveType
+    {
+        None,
+        Audio,
+        Video
+    }
+}
