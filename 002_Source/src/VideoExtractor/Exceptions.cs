@@ -7,4 +7,9 @@ namespace VideoExtractor.Models
         public VideoNotAvailableException() { }
         public VideoNotAvailableException(string message) : base(message) { }
     }
+
+    public class ParseException : Exception
+    {
+        public ParseException(string message, Exception inner) : base(message, inner) { }
+    }
 }

@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+namespace VideoExtractor.Vimeo
+{
+    class Files
+    {
+
+        [JsonProperty("progressive")]
+        public Progressive[] Progressive { get; set; }
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace VideoExtractor.Vimeo
+{
+    class Thumbs
+    {
+    }
+}
