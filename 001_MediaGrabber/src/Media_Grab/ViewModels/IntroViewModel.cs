@@ -52,7 +52,7 @@ namespace MediaGrabber.ViewModels
 
     public class LottieListClass
     {
-        String Description;
+        public String Description { get; }
 
         public LottieListClass(string title, string lottiName)
         {

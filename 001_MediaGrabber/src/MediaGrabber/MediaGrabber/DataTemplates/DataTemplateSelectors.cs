@@ -1,4 +1,5 @@
 using MediaGrabber.Models;
+using MediaGrabber.ViewModels;
 using Xamarin.Forms;
 
 namespace MediaGrabber.DataTemplates
@@ -8,5 +9,10 @@ namespace MediaGrabber.DataTemplates
         public DataTemplate LottieTemplate { get; set; }
 
         public DataTemplate AnalyticsTemplate { get; set; }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+        {
+            return ((LottieListClass)item).Description != null ? AnalyticsTemplate : LottieTemplate;
+        }
     }
 }
