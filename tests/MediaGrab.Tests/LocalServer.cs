@@ -1,6 +1,9 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The tests' web: serves pages, files (with Range) and redirects on 127.0.0.1,
 // by path, whatever host a request names: it is also every test's proxy, since the code's own addresses are fixed.
@@ -69,4 +72,33 @@ public sealed class LocalServer : IDisposable
     }
 
     public void Dispose() => listener.Stop();
+}
+
+// Runs the app on the stand-in phone (stubs/Phone) with a script of commands and answers, and returns what it printed.
+public static class Run
+{
+    public static readonly byte[] Clip = Video(35);
+
+    public static string Capture(Action action)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    public static string Phone(string script, string sandbox = null)
+    {
+        Console.SetIn(new StringReader(script));
+        return Capture(() => global::Phone.Run(sandbox));
+    }
+
+    public static byte[] Video(int seconds)
+    {
+        var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "clip.mp4");
+        Process.Start("ffmpeg", $"-v error -f lavfi -i testsrc=duration={seconds}:size=160x120:rate=10 -pix_fmt yuv420p {file}").WaitForExit();
+        return File.ReadAllBytes(file);
+    }
 }

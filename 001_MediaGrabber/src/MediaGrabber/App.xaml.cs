@@ -1,3 +1,4 @@
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace MediaGrabber
@@ -7,6 +8,8 @@ namespace MediaGrabber
         public App()
         {
             InitializeComponent();
+            VersionTracking.Track();
+            MainPage = new AppShell();
         }
     }
 }
