@@ -38,7 +38,7 @@ namespace Xamarin.CommunityToolkit.UI.Views
                 Duration = null;
                 CurrentState = MediaElementState.Closed;
                 if (value == null) return;
-                var probe = Process.Start(new ProcessStartInfo("ffprobe", $"-v error -show_entries format=duration -of csv=p=0 \"{value.File}\"") { RedirectStandardOutput = true, UseShellExecute = false });
+                var probe = Process.Start(new ProcessStartInfo("ffprobe", $"-v quiet -show_entries format=duration -of csv=p=0 \"{value.File}\"") { RedirectStandardOutput = true, UseShellExecute = false });
                 var output = probe.StandardOutput.ReadToEnd();
                 probe.WaitForExit();
                 if (double.TryParse(output.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))

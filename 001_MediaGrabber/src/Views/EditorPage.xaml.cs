@@ -34,7 +34,7 @@ namespace MediaGrabber.Views
             try
             {
                 AnalyticsHelper.LogUsage("EditorShare");
-                _vm.VideoDuration = videoElement.Duration.Value.Seconds;
+                _vm.VideoDuration = videoElement.Duration.Value.TotalSeconds;
                 videoElement.Pause();
                 _vm.ShareCommand.Execute(null);
             }
@@ -49,7 +49,7 @@ namespace MediaGrabber.Views
             try
             {
                 AnalyticsHelper.LogUsage("EditorShareTrimmed");
-                _vm.VideoDuration = videoElement.Duration.Value.Seconds;
+                _vm.VideoDuration = videoElement.Duration.Value.TotalSeconds;
                 videoElement.Pause();
                 _vm.SplitShareCommand.Execute(null);
             }
