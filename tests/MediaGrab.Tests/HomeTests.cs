@@ -37,9 +37,9 @@ public class HomeTests
     [Fact]
     public void A_facebook_link_plays_the_video_of_its_mobile_page()
     {
-        Web.Add("/m.facebook.com/watch/1", $"<meta property=\"og:video\" content=\"{Clip}\">");
+        Web.Add("/m.facebook.com/Watch/Video_AbC", $"<meta property=\"og:video\" content=\"{Clip}\">");
 
-        Assert.Contains(Loaded, Grab(Web.Url + "/www.facebook.com/watch/1"));
+        Assert.Contains(Loaded, Grab(Web.Url + "/WWW.facebook.com/Watch/Video_AbC"));
     }
 
     [Fact]
@@ -60,7 +60,11 @@ public class HomeTests
         Web.Add("/1.1/statuses/show.json?id=77&tweet_mode=extended",
             $$$"""{"extended_entities":{"media":[{"video_info":{"variants":[{"content_type":"application/x-mpegURL","url":"{{{Web.Url}}}/none"},{"content_type":"video/mp4","url":"{{{Clip}}}"}]}}]}}""");
 
-        Assert.Contains(Loaded, Grab("https://twitter.com/someone/status/77?s=20", sandbox));
+        var output = Run.Phone("tap Get Started\ntype https://twitter.com/someone/status/77/photo/1?s=20\ntap btnDownload\n" +
+            "type https://twitter.com/someone/status/77/\ntap btnDownload\ntype https://twitter.com/someone\ntap btnDownload\n", sandbox);
+
+        Assert.Equal(2, output.Split(Loaded).Length - 1);
+        Assert.Contains("[alert] Could not get video at the moment.", output);
     }
 
     [Fact]

@@ -38,6 +38,10 @@ public class MediaTests
         Assert.Contains($"[share] Files: {sandbox}/data/temp_0.mp4, {sandbox}/data/temp_1.mp4, {sandbox}/data/temp_2.mp4\n", output);
         Assert.Equal(new[] { 15.0, 15, 5 }, Enumerable.Range(0, 3).Select(i => Math.Round(Length($"{sandbox}/data/temp_{i}.mp4"))));
         Assert.Contains("[toast] No split interval was selected.", Grabbed("tap Split/Share\nCancel\n"));
+        Assert.True(new MediaService().TrimAsync(1500, 500, $"{sandbox}/data/temp.mp4", $"{sandbox}/data/part.mp4").Result);
+        Assert.Equal(0.5, Length($"{sandbox}/data/part.mp4"), 0.1);
+        var broken = Web.Add("/instagram/broken", $"<meta property=\"og:video:secure_url\" content=\"{Web.Add("/broken.mp4", "not a video")}\">");
+        Assert.Contains("[alert] Error: Cannot split this video", Run.Phone($"tap Get Started\ntype {broken}\ntap btnDownload\ntap Split/Share\n"));
     }
 
     [Fact]

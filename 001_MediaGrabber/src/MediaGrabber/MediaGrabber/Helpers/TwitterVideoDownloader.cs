@@ -11,6 +11,11 @@ namespace MediaGrabber.Helpers
     {
         public static string getVideoId(string link)
         {
+            if (!link.Contains("status"))
+            {
+                return null;
+            }
+
             if (link.Contains("?"))
             {
                 link = link.Substring(link.IndexOf("status"));
@@ -23,7 +28,7 @@ namespace MediaGrabber.Helpers
                 link = link.Substring(link.IndexOf("/") + 1);
 
             }
-            return link;
+            return link.Split('/')[0];
 
         }
 

@@ -29,7 +29,7 @@ namespace MediaGrabber.Services
 
         public async Task<bool> TrimAsync(int startMS, int lengthMS, string inputPath, string outputPath)
         {
-            var result = await Task.Run(() => Run("ffmpeg", $"-v error -y -ss {startMS / 1000} -i \"{inputPath}\" -t {lengthMS / 1000} \"{outputPath}\""));
+            var result = await Task.Run(() => Run("ffmpeg", $"-v error -y -ss {startMS}ms -i \"{inputPath}\" -t {lengthMS}ms \"{outputPath}\""));
             return result.ExitCode == 0 && new FileInfo(outputPath).Length > 0;
         }
 

@@ -295,12 +295,20 @@ namespace MediaGrabber.Views
 
         private async Task GetTwitterVideo()
         {
-            AnalyticsHelper.LogUsage("GetTwitterVideo");
+            try
+            {
+                AnalyticsHelper.LogUsage("GetTwitterVideo");
 
-            var url = await TwitterVideoDownloader.DownloadVideo(txtUrl.Text);
-            _bytes = await DownloadFileAsync(url);
+                var url = await TwitterVideoDownloader.DownloadVideo(txtUrl.Text);
+                _bytes = await DownloadFileAsync(url);
 
-            ProcessVideo();
+                ProcessVideo();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                UserDialogs.Instance.Alert("Could not get video at the moment.");
+            }
         }
 
         private async Task GetFacebookVideo()
@@ -313,10 +321,10 @@ namespace MediaGrabber.Views
                 {
                     HtmlWeb web = new HtmlWeb();
 
-                    var url = txtUrl.Text.ToLower().Replace("www.facebook", "m.facebook");
+                    var url = System.Text.RegularExpressions.Regex.Replace(txtUrl.Text, "www.facebook", "m.facebook", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     string videoSource = "";
 
-                    if (url.Contains("fb.watch"))
+                    if (url.ToLower().Contains("fb.watch"))
                     {
                         facebookHelperWebview.Source = txtUrl.Text;
                         facebookHelperWebview.Navigating += (sender, e) =>
@@ -617,7 +625,8 @@ namespace MediaGrabber.Views
             }
             catch(Exception exp)
             {
-                await TrimAndShare();
+                Crashes.TrackError(exp);
+                await UserDialogs.Instance.AlertAsync("Cannot split this video at the moment, please use the share button instead.", "Error");
             }
 
         }
