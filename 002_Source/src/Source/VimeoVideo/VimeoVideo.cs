@@ -12,7 +12,7 @@ namespace VideoExtractor.Vimeo
 
         public VimeoVideo(string id)
         {
-            string pattern = @"^https?://(?:www\.)?vimeo.com/(?:channels/(?:\w+/)?|groups/([^/]*)/videos/|album/(\d+)/video/|)(\d+)(?:$|/|\?)$";
+            string pattern = @"^https?://(?:www\.)?vimeo.com/(?:channels/(?:\w+/)?|groups/([^/]*)/videos/|album/(\d+)/video/|)(\d+)(?:$|/|\?)";
             if (Regex.IsMatch(id, pattern))
             {
                 Id = Regex.Match(id, pattern).Groups[3].Value;

@@ -54,11 +54,11 @@ namespace VideoExtractor.Facebook
                     int qHeight = int.Parse(dicData["height"]);
                     foreach (var t in jParam["video_data"]["progressive"])
                     {
-                        url = t["hd_src_no_ratelimit"].Value<string>();
-                    }
-                    if (!list.Any(x => x.VideoUri.OriginalString.Equals(url)))
-                    {
-                        list.Add(new Video(Title, VideoType.Mp4, AudioType.Unknown, url, qWidth, qHeight));
+                        url = t["hd_src_no_ratelimit"]?.Value<string>();
+                        if (!string.IsNullOrEmpty(url) && !list.Any(x => x.VideoUri.OriginalString.Equals(url)))
+                        {
+                            list.Add(new Video(Title, VideoType.Mp4, AudioType.Unknown, url, qWidth, qHeight));
+                        }
                     }
                 }
                 return list;
