@@ -86,7 +86,8 @@ public static class Run
         Console.SetOut(output);
         try { action(); }
         finally { Console.SetOut(console); }
-        return output.ToString();
+        // Each Home page refreshes its Twitter settings on a thread of its own, so that notice may land in any capture.
+        return output.ToString().Replace("[loading] Refreshing...\n", "");
     }
 
     public static string Phone(string script, string sandbox = null)
