@@ -1,4 +1,6 @@
-namespace VideoExtractor.Models
+using VideoExtractor.Models;
+
+namespace VideoExtractor.Helpers
 {
     static class Helper
     {

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace VideoExtractor.Models
+namespace VideoExtractor.Helpers
 {
     static class HttpHelper
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using VideoExtractor.Helpers;
 using VideoExtractor.Models;
 
 namespace VideoExtractor.Vimeo
