@@ -21,7 +21,7 @@ namespace VideoExtractor.Vimeo
         public VideoInfo Video { get; set; }
 
         [JsonProperty("build")]
-        public Build1 Build { get; set; }
+        public Build Build { get; set; }
 
         [JsonProperty("embed")]
         public Embed Embed { get; set; }

@@ -1,6 +1,6 @@
 namespace VideoExtractor.Vimeo
 {
-    class Build1
+    class Build
     {
     }
 }
