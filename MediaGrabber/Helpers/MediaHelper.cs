@@ -45,7 +45,7 @@ namespace MediaGrabber.Helpers
                 }
 
                 var seconds = videoDuration;
-                var ext = Device.RuntimePlatform == "iOS" ? "mov" : "mp4";
+                var ext = Device.RuntimePlatform == Device.iOS ? "mov" : "mp4";
                 var files = new List<ShareFile>();
 
                 var loopTimes = Math.Ceiling(seconds / (lengthPerClip / 1000));

@@ -14,7 +14,7 @@ namespace MediaGrabber.ViewModels
             OpenWebCommand = new Command(async () => await Xamarin.Essentials.Browser.OpenAsync("https://www.garvotia.example"));
 
             List<LottieListClass> items = null;
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
                 items = new List<LottieListClass>
                 {
                     new LottieListClass ("Instagram, IGTV, Reels", "lottieinstagram.json"),

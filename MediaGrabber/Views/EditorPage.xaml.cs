@@ -22,7 +22,7 @@ namespace MediaGrabber.Views
             Shell.SetNavBarIsVisible(this, false);
 
             _vm = BindingContext as EditorViewModel;
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 Shell.Current.Navigation.PushModalAsync(new IntroPage());
             }
