@@ -17,7 +17,7 @@ namespace MediaGrabber.Helpers
         {
             try
             {
-                Analytics.TrackEvent($"{eventName}");
+                Analytics.TrackEvent(eventName);
             }
             catch (Exception)
             {

@@ -44,11 +44,10 @@ namespace MediaGrabber.Helpers
                     return;
                 }
 
-                var seconds = videoDuration;
                 var ext = Device.RuntimePlatform == Device.iOS ? "mov" : "mp4";
                 var files = new List<ShareFile>();
 
-                var loopTimes = Math.Ceiling(seconds / (lengthPerClip / 1000));
+                var loopTimes = Math.Ceiling(videoDuration / (lengthPerClip / 1000));
                 if (loopTimes > 0)
                 {
                     using (UserDialogs.Instance.Loading("Splitting Video..."))

@@ -34,8 +34,7 @@ namespace MediaGrabber.Helpers
 
         public static async Task<string> DownloadVideo(string videoUrl)
         {
-            var file = await SecureStorage.GetAsync("twitterConfig");
-            var twitterConfig = JsonConvert.DeserializeObject<TwitterAuthModel>(file);
+            var twitterConfig = JsonConvert.DeserializeObject<TwitterAuthModel>(await SecureStorage.GetAsync("twitterConfig"));
 
             Auth.SetCredentials(
               new TwitterCredentials(twitterConfig.ConsumerKey,

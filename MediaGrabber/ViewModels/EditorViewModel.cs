@@ -68,9 +68,7 @@ namespace MediaGrabber.ViewModels
                     if (myFile.FileName.EndsWith("mov", StringComparison.OrdinalIgnoreCase) ||
                         myFile.FileName.EndsWith("mp4", StringComparison.OrdinalIgnoreCase))
                     {
-                        var memoryStream = await myFile.OpenReadAsync();
-
-                        File.WriteAllBytes(_fileName, ReadFully(memoryStream));
+                        File.WriteAllBytes(_fileName, ReadFully(await myFile.OpenReadAsync()));
 
                         VideoSource = _fileName;
                         IsVideoLoaded = true;

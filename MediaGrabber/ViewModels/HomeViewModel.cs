@@ -8,9 +8,7 @@ namespace MediaGrabber.ViewModels
         {
             var day = DateTime.Now;
 
-            var lottieName = $"covid{(int)day.DayOfWeek + 1}.json";
-
-            LottieJson = lottieName;
+            LottieJson = $"covid{(int)day.DayOfWeek + 1}.json";
             PopupTitle = _titles[(int)day.DayOfWeek];
         }
 

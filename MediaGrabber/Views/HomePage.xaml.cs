@@ -341,8 +341,7 @@ namespace MediaGrabber.Views
                         var meta = htmlDoc.DocumentNode.SelectNodes("//meta").FirstOrDefault(e => e.GetAttributeValue("property", "") == "og:video"
                                                                 || e.GetAttributeValue("property", "") == "og:video:url"
                                                                 || e.GetAttributeValue("property", "") == "og:video:secure_url");
-                        var m = meta.GetAttributeValue("content", "")?.Replace("&amp;", "&");
-                        videoSource = m;
+                        videoSource = meta.GetAttributeValue("content", "")?.Replace("&amp;", "&");
                     }
 
                     if (Uri.TryCreate(videoSource, UriKind.Absolute, out _))
@@ -461,9 +460,7 @@ namespace MediaGrabber.Views
                     return;
                 }
 
-                var m = meta.GetAttributeValue("content", "");
-
-                _bytes = await DownloadFileAsync(m);
+                _bytes = await DownloadFileAsync(meta.GetAttributeValue("content", ""));
 
                 ProcessVideo();
             }
@@ -487,8 +484,7 @@ namespace MediaGrabber.Views
                     if (httpResponse.StatusCode != System.Net.HttpStatusCode.OK)
                         return default;
 
-                    var bytes = await httpResponse.Content.ReadAsByteArrayAsync();
-                    return bytes;
+                    return await httpResponse.Content.ReadAsByteArrayAsync();
                 }
             }
             catch (Exception ex)

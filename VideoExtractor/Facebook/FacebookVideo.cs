@@ -40,8 +40,7 @@ namespace VideoExtractor.Facebook
                 foreach (Match arrMatch in arr)
                 {
                     string url = "";
-                    string jsonData = arrMatch.Groups[1].Value;
-                    JArray array = JArray.Parse(jsonData);
+                    JArray array = JArray.Parse(arrMatch.Groups[1].Value);
                     var dicData = new Dictionary<string, string>();
                     foreach (JToken t in array)
                     {

@@ -38,8 +38,7 @@ namespace VideoExtractor.Vimeo
                 var list = new List<Video>();
                 if (match.Success)
                 {
-                    string data = match.Groups[1].Value;
-                    this.Data = new VimeoData(data);
+                    this.Data = new VimeoData(match.Groups[1].Value);
                     this.Thumbnail = this.Data.Video.Thumbs;
                     list = Data.Request.Files.Progressive.Select(p => new Video(Data.Video.Title, Helper.ToVideoType(p.Mime), AudioType.Unknown, p.Url, p.Width, p.Height)).ToList();
                 }
