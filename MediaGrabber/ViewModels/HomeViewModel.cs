@@ -25,13 +25,13 @@ namespace MediaGrabber.ViewModels
             }
         }
 
-        private string _title;
+        private string _popupTitle;
         public string PopupTitle
         {
-            get => _title;
+            get => _popupTitle;
             set
             {
-                _title = value;
+                _popupTitle = value;
                 OnPropertyChanged(nameof(PopupTitle));
             }
         }

@@ -59,9 +59,9 @@ namespace MediaGrabber.ViewModels
             Title = title;
             LottiName = lottiName;
         }
-        public LottieListClass(string title, string lottiName, string v) : this(title, lottiName)
+        public LottieListClass(string title, string lottiName, string description) : this(title, lottiName)
         {
-            Description = v;
+            Description = description;
         }
         public LottieListClass(string title, string lottiName, bool loop) : this(title, lottiName)
         {
