@@ -31,7 +31,7 @@ namespace MediaGrabber.Helpers
 
                 var result = new DownloadResult { FilePath = filePath };
 
-                if (numberOfParallelDownloads <= default(int))
+                if (numberOfParallelDownloads <= 0)
                     numberOfParallelDownloads = Environment.ProcessorCount;
 
                 var webRequest = WebRequest.Create(fileUrl);
@@ -52,7 +52,7 @@ namespace MediaGrabber.Helpers
 
                     var readRanges = new List<Range>();
 
-                    for (var chunk = default(int); chunk < numberOfParallelDownloads - 1; chunk++)
+                    for (var chunk = 0; chunk < numberOfParallelDownloads - 1; chunk++)
                     {
                         var range = new Range
                         {

@@ -90,7 +90,7 @@ namespace MediaGrabber.Helpers
                     file.Delete();
                 }
 
-                foreach (System.IO.DirectoryInfo subDirectory in folder.GetDirectories())
+                foreach (DirectoryInfo subDirectory in folder.GetDirectories())
                 {
                     subDirectory.Delete(true);
                 }

@@ -30,7 +30,7 @@ namespace MediaGrabber.ViewModels
         public AboutViewModel()
         {
             Title = "Media Grabber";
-            OpenWebCommand = new Xamarin.Forms.Command(async (target) =>
+            OpenWebCommand = new Command(async (target) =>
             {
                 CommonHelpers.HapticFeedback();
 
@@ -58,13 +58,13 @@ namespace MediaGrabber.ViewModels
 
         public ICommand OpenWebCommand { get; }
 
-        public ICommand RateCommand => _rateCommand ?? (_rateCommand = new Xamarin.Forms.Command(ExecuteRateCommand));
+        public ICommand RateCommand => _rateCommand ?? (_rateCommand = new Command(ExecuteRateCommand));
 
         private async void ExecuteRateCommand()
         {
             try
             {
-                MediaGrabber.Helpers.AnalyticsHelper.LogUsage("AboutRateApp");
+                AnalyticsHelper.LogUsage("AboutRateApp");
 
                 if (Plugin.StoreReview.CrossStoreReview.IsSupported)
                 {

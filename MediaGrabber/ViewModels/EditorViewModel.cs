@@ -48,9 +48,9 @@ namespace MediaGrabber.ViewModels
             }
         }
 
-        public ICommand BrowseCommand => _browseCommand ?? (_browseCommand = new Xamarin.Forms.Command(ExecuteBrowseCommand));
-        public ICommand ShareCommand => _shareCommand ?? (_shareCommand = new Xamarin.Forms.Command(ExecuteShareCommand));
-        public ICommand SplitShareCommand => _splitShareCommand ?? (_splitShareCommand = new Xamarin.Forms.Command(ExecuteSplitShareCommand));
+        public ICommand BrowseCommand => _browseCommand ?? (_browseCommand = new Command(ExecuteBrowseCommand));
+        public ICommand ShareCommand => _shareCommand ?? (_shareCommand = new Command(ExecuteShareCommand));
+        public ICommand SplitShareCommand => _splitShareCommand ?? (_splitShareCommand = new Command(ExecuteSplitShareCommand));
 
         private async void ExecuteBrowseCommand()
         {

@@ -481,7 +481,7 @@ namespace MediaGrabber.Views
             {
                 using (var httpResponse = await httpClient.GetAsync(imageUrl))
                 {
-                    if (httpResponse.StatusCode != System.Net.HttpStatusCode.OK)
+                    if (httpResponse.StatusCode != HttpStatusCode.OK)
                         return default;
 
                     return await httpResponse.Content.ReadAsByteArrayAsync();

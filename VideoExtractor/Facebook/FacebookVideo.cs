@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 
 namespace VideoExtractor.Facebook
 {
-    public class FacebookVideo : VideoExtractor.Models.IVideo
+    public class FacebookVideo : IVideo
     {
         string Title { get; set; }
         public string Id { get; set; }

@@ -8,7 +8,7 @@ using VideoExtractor.Models;
 
 namespace VideoExtractor.Vimeo
 {
-    public class VimeoVideo : VideoExtractor.Models.IVideo
+    public class VimeoVideo : IVideo
     {
 
         public VimeoVideo(string id)
